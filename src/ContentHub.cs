@@ -14,7 +14,8 @@ namespace Solmerex
         {
             HttpClient client = new HttpClient
             {
-                BaseAddress = new Uri("https://contenthub.example/api/graphql/preview/v1")
+                BaseAddress = new Uri(Environment.GetEnvironmentVariable("CONTENTHUB_GRAPHQL_URL") ??
+                                      "https://contenthub.example/api/graphql/preview/v1")
             };
             client.DefaultRequestHeaders.Add("User-Agent", "Sitecore XP Platform");
             client.DefaultRequestHeaders.Add("X-GQL-Token",
