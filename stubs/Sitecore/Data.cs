@@ -12,10 +12,6 @@ namespace Sitecore.Data
             this.guid = Guid.Parse(guid);
         }
 
-        public override bool Equals(object obj) => obj is ID other && other.guid == guid;
-
-        public override int GetHashCode() => guid.GetHashCode();
-
         public override string ToString() => guid.ToString("B").ToUpperInvariant();
     }
 
