@@ -84,9 +84,10 @@ namespace Solmerex
                 Content = new StringContent(JsonConvert.SerializeObject(payLoadObject),
                     Encoding.UTF8, "application/json")
             };
-            using (var result = client.SendAsync(request))
+            using (client)
+            using (var result = client.SendAsync(request).Result)
             {
-                var response = result.Result.Content.ReadAsStringAsync().Result;
+                var response = result.Content.ReadAsStringAsync().Result;
                 var productFamilyResult = JsonData.FromJson(response);
 
                 return productFamilyResult;

@@ -107,8 +107,7 @@ namespace Solmerex
             }
             catch (Exception e)
             {
-                if(e.InnerException != null)
-                    Log.Error($"Scheduler Exception: " + e.InnerException.Message, this);
+                Log.Error($"Scheduler Exception: " + (e.InnerException ?? e).Message, this);
             }
             
             Log.Info($"Ended - Inside - Execute Scheduled Task", this);

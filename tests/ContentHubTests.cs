@@ -80,12 +80,30 @@ public class ContentHubTests
     }
 
     [Fact]
-    public void ExecuteWithTheEndpointUnreachableLogsTheErrorAndLeavesTheTree()
+    public void ExecuteLogsTheErrorWhenTheEndpointIsUnreachableOrTheAnswerCannotBeImported()
     {
         Environment.SetEnvironmentVariable("CONTENTHUB_GRAPHQL_URL",
             "http://127.0.0.1:" + ContentHubServer.FreePort() + "/api/graphql/preview/v1");
         var root = new Item("Product Families", Folder);
         var existing = root.Add("Panels", Folder);
+        try
+        {
+            Assert.Contains("ERROR Scheduler Exception: ", ExecuteLogged(root));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("CONTENTHUB_GRAPHQL_URL", null);
+        }
+
+        Assert.Same(existing, root.GetChildren().Single());
+        Assert.Empty(existing.GetChildren());
+
+        using var server = new ContentHubServer("""[{"id":"f9","productFamilyName":"Cables"}]""");
+        Assert.Contains("ERROR Scheduler Exception: ", ExecuteLogged(new Item("Product Families", Folder)));
+    }
+
+    private static string ExecuteLogged(Item root)
+    {
         var log = new StringWriter();
         var console = Console.Out;
         Console.SetOut(log);
@@ -96,12 +114,8 @@ public class ContentHubTests
         finally
         {
             Console.SetOut(console);
-            Environment.SetEnvironmentVariable("CONTENTHUB_GRAPHQL_URL", null);
         }
-
-        Assert.Same(existing, root.GetChildren().Single());
-        Assert.Empty(existing.GetChildren());
-        Assert.Contains("ERROR Scheduler Exception: ", log.ToString());
+        return log.ToString();
     }
 
     private static void Execute(Item root) =>
