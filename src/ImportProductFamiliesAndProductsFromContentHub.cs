@@ -45,7 +45,7 @@ namespace Solmerex
                             var relativeUrl = publicLink?.RelativeUrl;
                             if (!string.IsNullOrEmpty(relativeUrl) )
                             {
-                                productFamilyItem.Fields["Image"].Value = '<' + "image stylelabs-content-type=\"Image\" mediaid=\"\" src=\"" +
+                                productFamilyItem.Fields["Image"].Value = "<image stylelabs-content-type=\"Image\" mediaid=\"\" src=\"" +
                                                                    "https://contenthub.example/api/public/content/" +
                                                                    relativeUrl + "\" alt=\" \" thumbnailsrc=\"" +
                                                                    "https://contenthub.example/api/public/content/" +
@@ -80,7 +80,7 @@ namespace Solmerex
                                     var productRelativeUrl = publicProductLink?.RelativeUrl;
                                     if (!string.IsNullOrEmpty(productRelativeUrl))
                                     {
-                                        productItem.Fields["Image"].Value = '<' + "image stylelabs-content-type=\"Image\" mediaid=\"\" src=\"" +
+                                        productItem.Fields["Image"].Value = "<image stylelabs-content-type=\"Image\" mediaid=\"\" src=\"" +
                                                                            "https://contenthub.example/api/public/content/" +
                                                                            productRelativeUrl + "\" alt=\" \" thumbnailsrc=\"" +
                                                                            "https://contenthub.example/api/public/content/" +
