@@ -88,9 +88,7 @@ namespace Solmerex
             using (var result = client.SendAsync(request).Result)
             {
                 var response = result.Content.ReadAsStringAsync().Result;
-                var productFamilyResult = JsonData.FromJson(response);
-
-                return productFamilyResult;
+                return JsonData.FromJson(response);
             }
         }
 
